@@ -1,13 +1,6 @@
 using System;
 using System.Text;
 
-using ButtonLib;
-
-using Com.HP.Deviceservices;
-
-using LEDMXMLObjects.HPConfig;
-
-using LUSHandler;
 using Com.HP.HPXML.DD;
 using Com.HP.HPXML.DD.LEDMObjects.IOMgmt;
 using Com.HP.HPXML.DD.DDWifi;
