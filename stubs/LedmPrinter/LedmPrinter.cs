@@ -79,7 +79,7 @@ namespace LedmPrinter
                 {
                     context = _listener.GetContext();
                 }
-                catch (Exception) when (!_listener.IsListening)
+                catch (Exception ex) when (ex is HttpListenerException || ex is InvalidOperationException)
                 {
                     return;
                 }
