@@ -99,7 +99,7 @@ namespace Com.HP.HPXML.DD
             {
                 new XmlSerializer(document.GetType()).Serialize(xmlWriter, document);
             }
-            CurrentLogger.LogInfo("PUT body: " + body, LogMessageType.Debug);
+            CurrentLogger.LogInfo("PUT body: " + document.GetType().Name + " document", LogMessageType.Debug);
             var request = new HttpRequestMessage(HttpMethod.Put, uri)
             {
                 Content = new StringContent(body.ToString(), Encoding.UTF8, "text/xml")

@@ -189,6 +189,7 @@ namespace LEDMMapperObjects.Tests
             Assert.Equal(authorization, passPhraseInfo.RsnAuthorization);
             Assert.Equal(RsnEncryption.tkip, passPhraseInfo.RsnEncryption);
             Assert.Equal("s3cretPass99", Encoding.ASCII.GetString(passPhraseInfo.PassPhrase));
+            _manager.LedmManifestPutRequest("/IoMgmt/Adapters/Wifi0/Profiles/Active", IoMgmt().GetSpecificProfile("Active"));
             Assert.DoesNotContain("s3cretPass99", _log.ToString());
             Assert.DoesNotContain(Convert.ToHexString(passPhraseInfo.PassPhrase), _log.ToString());
         }
