@@ -560,12 +560,12 @@ namespace Com.HP.HPXML.DD.LEDMObjects.LEDMMapperObjects
         {
             _logger.LogInfo("**** Entering GetVSAErrorCodes ****", LogMessageType.Debug);
             LEDMObjects.IOMgmt.VsaCodes vsaCodes = null;
-            var vsamManifestDetails = _ioMgmtManifest.GetWifiVsaCodesManifestDetails();
-            if (vsamManifestDetails != null)
+            var vsaCodesManifestDetails = _ioMgmtManifest.GetWifiVsaCodesManifestDetails();
+            if (vsaCodesManifestDetails != null)
             {
                 _logger.LogInfo("Manifest details are valid.", LogMessageType.Informational);
                 var tmp = (LEDMObjects.IOMgmt.VsaCodes)
-                    _ledmXmlObjManager.LedmManifestGetRequest(vsamManifestDetails.Uri, vsamManifestDetails.RootElementType);
+                    _ledmXmlObjManager.LedmManifestGetRequest(vsaCodesManifestDetails.Uri, vsaCodesManifestDetails.RootElementType);
                 if (tmp != null)
                 {
                     _logger.LogInfo("VSA codes are found.", LogMessageType.Informational);
