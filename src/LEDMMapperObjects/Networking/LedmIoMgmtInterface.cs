@@ -63,7 +63,7 @@ namespace Com.HP.HPXML.DD.LEDMObjects.LEDMMapperObjects
         /// </summary>
         /// <param name="adapters"></param>
         /// <returns></returns>
-        private  bool IsAdaptersValid(Com.HP.HPXML.DD.LEDMObjects.IOMgmt.Adapters adapters)
+        private bool IsAdaptersValid(LEDMObjects.IOMgmt.Adapters adapters)
         {
             return (null != adapters &&
                     null != adapters.Adapter &&
