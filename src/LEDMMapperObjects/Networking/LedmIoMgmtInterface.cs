@@ -146,7 +146,7 @@ namespace Com.HP.HPXML.DD.LEDMObjects.LEDMMapperObjects
                 _ioMgmtManifest = (hpLedmIoMgmt)_ledmXmlObjManager.GetInterfaceObject(typeof(hpLedmIoMgmt));
                 //Measure QC TTR: It makesure this function call is successfully executed
                 _logger.LogInfo("Successfully returned from GetInterfaceObject.", LogMessageType.Informational);
-                _logger.LogInfo("Calling DetermineBaseInterfaceVersion.", LogMessageType.Informational);
+                _logger.LogInfo("Calling DetermineBestInterfaceVersion.", LogMessageType.Informational);
                 DetermineBestInterfaceVersion(_ioMgmtManifest.GetInterfaceNamespaces());
 
 
